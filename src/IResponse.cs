@@ -192,7 +192,7 @@ namespace Library.Core
                     m_pHMeasData.m_fConcentrationValue = tokens[5].Trim();
                     m_pHMeasData.m_strConcentrationUnit = tokens[6].Trim();
                     m_pHMeasData.m_fCurrentValue = tokens[5].Trim();
-                    m_pHMeasData.m_fCurrentValue = tokens[6].Trim();
+                    m_pHMeasData.m_strCurrentUnit = tokens[6].Trim();
 
                     m_pHMeasData.m_strSaturationValue = tokens[7].Trim();
                     m_pHMeasData.m_strSaturationUnit = tokens[8].Trim();
@@ -219,7 +219,7 @@ namespace Library.Core
                     m_pHMeasData.m_strConcentrationUnit = tokens[6].Trim();
 
                     m_pHMeasData.m_fCurrentValue = tokens[5].Trim();
-                    m_pHMeasData.m_fCurrentValue = tokens[6].Trim();
+                    m_pHMeasData.m_strCurrentUnit = tokens[6].Trim();
 
                     m_pHMeasData.m_strSaturationValue = tokens[7].Trim();
                     m_pHMeasData.m_strSaturationUnit = tokens[8].Trim();
@@ -245,7 +245,7 @@ namespace Library.Core
                     m_pHMeasData.m_fConcentrationValue = tokens[5].Trim();
                     m_pHMeasData.m_strConcentrationUnit = tokens[6].Trim();
                     m_pHMeasData.m_fCurrentValue = tokens[5].Trim();
-                    m_pHMeasData.m_fCurrentValue = tokens[6].Trim();
+                    m_pHMeasData.m_strCurrentUnit = tokens[6].Trim();
 
                     m_pHMeasData.m_strSaturationValue = tokens[7].Trim();
                     m_pHMeasData.m_strSaturationUnit = tokens[8].Trim();
@@ -343,9 +343,7 @@ namespace Library.Core
             {
                 // AS71 replies read here provide no sample id, so a fixed text is stored.
                 m_mVMeasData.m_strSampleId = "N.A";
-                // The mode token is compared without trimming. A padded "MV" therefore goes to the
-                // relative-mV branch below.
-                if (tokens[4] == "MV")
+                if (tokens[4].Trim() == "MV")
                 {
                     // An over-range or under-range reading has no unit token, so temperature sits
                     // at positions 6 and 7 instead of 7 and 8. Both branches still report 9 as the
