@@ -73,7 +73,7 @@ namespace Library.Core
                     m_pHMeasData.m_strTempUnit = tokens[10].Trim();
                     m_pHMeasData.m_strSlope = tokens[11].Trim() + tokens[12].Trim();
                     m_pHMeasData.m_strStdNo = tokens[15].Trim();
-                    m_pHMeasData.m_LastIndex = 12;
+                    m_pHMeasData.m_LastIndex = 15;
                 }
                 else if (m_pHMeasData.m_strMode == "MV")
                 {
@@ -500,12 +500,12 @@ namespace Library.Core
             
             m_DOMeasData.m_strMode = tokens[4].Trim();
             m_DOMeasData.m_strSampleId = tokens[2].Trim();
-            // Concentration, saturation and current all take the same value and unit from
-            // positions 5 and 6.
+            // Concentration and current both take the value and unit from positions 5 and 6. The
+            // saturation pair follows at positions 7 and 8.
             m_DOMeasData.m_fConcentrationValue = tokens[5].Trim();
             m_DOMeasData.m_strConcentrationUnit = tokens[6].Trim();
-            m_DOMeasData.m_strSaturationValue = tokens[5].Trim();
-            m_DOMeasData.m_strSaturationUnit = tokens[6].Trim();
+            m_DOMeasData.m_strSaturationValue = tokens[7].Trim();
+            m_DOMeasData.m_strSaturationUnit = tokens[8].Trim();
             m_DOMeasData.m_fCurrentValue = tokens[5].Trim();
             m_DOMeasData.m_strCurrentUnit = tokens[6].Trim();
             // Temperature comes after the pressure pair, at positions 11 and 12, and is read out

@@ -243,16 +243,30 @@ namespace Library.Core
             cmdComparison = this.CurCommand.TrimEnd(new char[] {'\r'});
             bufferComparison = buffer;   
             // An empty CurCommand (before any SendMessage) matches at index 0, so every read is
-            // discarded. Otherwise any buffer containing the command text is dropped whole as its
-            // echo, including any reply text that arrived with it.
-            if (bufferComparison.IndexOf(cmdComparison) >= 0)
+            // discarded. Otherwise the echo and what came before it are dropped; reply text that
+            // arrived with the echo stays and is handled once its line is complete.
+            int echoAt = bufferComparison.IndexOf(cmdComparison);
+            if (echoAt >= 0)
             {
+                curBuffer = string.Empty;
+                buffer = cmdComparison.Length == 0 ? string.Empty
+                    : buffer.Substring(echoAt + cmdComparison.Length).TrimStart(new char[] { '\n', '\r' });
+                if (buffer.IndexOf('\r') < 0)
+                {
+                    return;
+                }
+            }
+
+            if (buffer.Length > 1) this.buffer = this.buffer.TrimEnd(new char[] { '\n', '\r' });
+            // A GETLOG prompt on a line of its own holds no comma: it ends the log with ready.
+            if (CurCommand.Contains("GETLOG\r") && buffer.IndexOf(">") >= 0 && !HasValidData(buffer))
+            {
+                System.Threading.Thread.Sleep(10);
+                OnReadyForNextCommandEvent(sender, EventArgs.Empty);
                 curBuffer = string.Empty;
                 buffer = string.Empty;
                 return;
             }
-
-            if (buffer.Length > 1) this.buffer = this.buffer.TrimEnd(new char[] { '\n', '\r' });
             // A reply of one character or less is neither raised nor cleared. It stays in buffer
             // and prefixes the next read.
             if (buffer.Length > 1)
@@ -320,12 +334,23 @@ namespace Library.Core
                         }
                         else
                         {
-                            // A line with no comma that contains none of "Invalid", "No" or "CSV"
-                            // is not cleared. It accumulates into the next read.
                             if (buffer.IndexOf("CSV") >= 0)
                             {
                                 System.Console.WriteLine("CSV setting " + buffer);
                                 OnReadyForNextCommandEvent(sender, EventArgs.Empty);
+                                curBuffer = string.Empty;
+                                buffer = string.Empty;
+                            }
+                            else
+                            {
+                                // Any other line with no comma is raised as it is. It ends the
+                                // reply, but a GETLOG reply ends only with its prompt.
+                                OnDataReceived(new DataReceivedEventArgs(buffer1));
+                                if (!CurCommand.Contains("GETLOG\r"))
+                                {
+                                    System.Threading.Thread.Sleep(10);
+                                    OnReadyForNextCommandEvent(sender, EventArgs.Empty);
+                                }
                                 curBuffer = string.Empty;
                                 buffer = string.Empty;
                             }

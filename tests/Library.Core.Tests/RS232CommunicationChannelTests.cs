@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
+using System.Linq;
 using System.Threading;
 using Library.Core;
 using Xunit;
@@ -98,14 +99,32 @@ namespace Library.Core.Tests
         /// </summary>
         private List<string> Exchange(string command, params string[] replyLines)
         {
+            return Exchange(false, command, replyLines);
+        }
+
+        /// <summary>
+        /// As above; with echoWithReply the meter holds the echo back and writes it together with
+        /// the first reply line, so that both arrive in one read.
+        /// </summary>
+        private List<string> Exchange(bool echoWithReply, string command, params string[] replyLines)
+        {
             string received = string.Empty;
             Thread meter = new Thread(() =>
             {
                 while (!received.EndsWith("\r"))
                 {
                     string character = ((char)line.Meter.ReadChar()).ToString();
-                    line.Meter.Write(character);
+                    if (!echoWithReply)
+                    {
+                        line.Meter.Write(character);
+                    }
                     received += character;
+                }
+                if (echoWithReply)
+                {
+                    Thread.Sleep(MeasuringPause);
+                    line.Meter.Write(received + replyLines[0] + "\r");
+                    replyLines = replyLines.Skip(1).ToArray();
                 }
                 foreach (string reply in replyLines)
                 {
@@ -134,6 +153,8 @@ namespace Library.Core.Tests
         {
             string reply = "12/13/26,10:00,S001,CH1,pH,7.01,pH,-2.5,mV,25.0,C,98.5,%,ATC,1";
             Assert.Equal(new string[] { reply, "<ready>" }, Exchange("GETMEAS", reply));
+            events.Clear();
+            Assert.Equal(new string[] { reply, "<ready>" }, Exchange(true, "GETMEAS", reply));
         }
 
         [Fact]
@@ -141,12 +162,16 @@ namespace Library.Core.Tests
         {
             string[] log = new string[] { "1,S001,7.01,pH", "2,S002,6.98,pH", "3,S003,7.00,pH>" };
             Assert.Equal(new string[] { log[0], log[1], log[2], "<ready>" }, Exchange("GETLOG", log));
+            events.Clear();
+            Assert.Equal(new string[] { "Log", log[0], log[1], "<ready>" }, Exchange("GETLOG", "Log", log[0], log[1], ">"));
         }
 
         [Fact]
-        public void GetMode_ReplyWithoutCommaIsRaised()
+        public void ReplyWithoutComma_IsRaisedBeforeReady()
         {
             Assert.Equal(new string[] { "pH", "<ready>" }, Exchange("GETMODE", "pH"));
+            events.Clear();
+            Assert.Equal(new string[] { "Done", "<ready>" }, Exchange("SETMODE", "Done"));
         }
 
         [Fact]

@@ -31,7 +31,7 @@ namespace Library.Core.Tests
         }
 
         [Fact]
-        public void pH_AS71_pHMode_ReadsStandardNumberOnlyForReply251()
+        public void pH_AS71_StandardNumberIsReadForReply251AndIseMode()
         {
             string text = "12/13/26,10:00, S001 ,CH1, pH ,7.01,pH,-2.5,mV,25.0,C,98.5,%,ATC,x,3";
 
@@ -45,6 +45,9 @@ namespace Library.Core.Tests
             Assert.Null(other.m_pHMeasData.m_strStdNo);
             Assert.Equal(14, other.GetLastIndex());
             Assert.Equal(235, other.m_ResponseId);
+
+            pHMeasData ise = new pHMeasRespData(Reply(MeterModel.AS71, text.Replace(" pH ,", "ISE,")), 235).m_pHMeasData;
+            AssertFields(ise, "m_strMode=ISE", "m_strSlope=98.5%", "m_strStdNo=3", "m_LastIndex=15");
         }
 
         [Fact]
@@ -175,9 +178,10 @@ namespace Library.Core.Tests
         [Fact]
         public void DO_ReadsHeaderLayout()
         {
-            string text = "d,t,S4,CH1,DO,8.2,mg/L,x,x,760,mmHg,24.5,C,1013,mbar,0.0,ppt,97.0,%,CH1,8";
+            string text = "d,t,S4,CH1,DO,8.2,mg/L,95.1,%,760,mmHg,24.5,C,1013,mbar,0.0,ppt,97.0,%,CH1,8";
             DOMeasData data = new DOMeasRespData(Reply(MeterModel.AS81, text), 241).m_DOMeasData;
             AssertFields(data, "m_strSampleId=S4", "m_strMode=DO", "m_fConcentrationValue=8.2",
+                "m_strSaturationValue=95.1", "m_strSaturationUnit=%", "m_fCurrentValue=8.2",
                 "m_strCurrentUnit=mg/L", "m_fPressureValue=760", "m_fTempValue=24.5", "m_strTempUnit=C",
                 "m_BarofPressureValue=1013", "m_fSalinityValue=0.0", "m_strSlopeValue=97.0",
                 "m_strSlopeUnitUnit=%", "m_strChannel=CH1", "m_strStdNo=8", "m_LastIndex=20");
