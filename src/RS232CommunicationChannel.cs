@@ -20,11 +20,11 @@ namespace Library.Core
 
         private System.IO.Ports.SerialPort comPort = new System.IO.Ports.SerialPort();
         private string buffer = string.Empty;
-        private string buffer1 = string.Empty;
+        private string replyLine = string.Empty;
         private string prompt = string.Empty;
         private string newLine = "\r";
         private string CurCommand = "";
-        System.Threading.Thread t = new System.Threading.Thread(MyCallback);
+        System.Threading.Thread nativeReadThread = new System.Threading.Thread(NativeReadLoop);
         #endregion
 
         public event DataReceivedEventHandler DataReceived;
@@ -157,14 +157,14 @@ namespace Library.Core
         /// This loops forever, handling one native read per signal of waitHandle on the instance
         /// the factory returns for RS232.
         /// </summary>
-        private static void MyCallback()
+        private static void NativeReadLoop()
         {
-            RS232CommunicationChannel rs = (RS232CommunicationChannel)ChannelFactory.GetCommunicationChannel(Protocol.RS232);
+            RS232CommunicationChannel channel = (RS232CommunicationChannel)ChannelFactory.GetCommunicationChannel(Protocol.RS232);
 
             while (true)
             {
                 waitHandle.WaitOne();
-                rs.NativeComPort_DataReceived1();
+                channel.NativeComPort_DataReceived1();
             }
         }
 
@@ -271,13 +271,13 @@ namespace Library.Core
             // and prefixes the next read.
             if (buffer.Length > 1)
             {
-                buffer1 = buffer;
+                replyLine = buffer;
                 // GETMODE replies are raised and followed by ready even when they contain no
                 // comma.
                 if (CurCommand.Contains("GETMODE\r"))
                 {
-                    int bufLen = buffer1.Length;
-                    OnDataReceived(new DataReceivedEventArgs(buffer1));
+                    int bufLen = replyLine.Length;
+                    OnDataReceived(new DataReceivedEventArgs(replyLine));
                     System.Threading.Thread.Sleep(10);
                     OnReadyForNextCommandEvent(sender, EventArgs.Empty);
                     curBuffer = string.Empty;
@@ -285,14 +285,14 @@ namespace Library.Core
                     return;
                 }
 
-                if (HasValidData(buffer1))
+                if (HasValidData(replyLine))
                 {
-                    System.Console.WriteLine("Sending Buffer " + buffer1);
+                    System.Console.WriteLine("Sending Buffer " + replyLine);
                     // A GETLOG reply spans several events. Each line is raised as data, and ready
                     // is signalled only on the line holding the ">" prompt.
                     if (CurCommand.Contains("GETLOG\r"))
                     {
-                        OnDataReceived(new DataReceivedEventArgs(buffer1));
+                        OnDataReceived(new DataReceivedEventArgs(replyLine));
                         if (buffer.IndexOf(">") >= 0)
                         {
                             System.Threading.Thread.Sleep(10);
@@ -303,7 +303,7 @@ namespace Library.Core
                         return;
                     }
 
-                    OnDataReceived(new DataReceivedEventArgs(buffer1));
+                    OnDataReceived(new DataReceivedEventArgs(replyLine));
                     System.Threading.Thread.Sleep(10);
                     OnReadyForNextCommandEvent(sender, EventArgs.Empty);
                     curBuffer = string.Empty;
@@ -345,7 +345,7 @@ namespace Library.Core
                             {
                                 // Any other line with no comma is raised as it is. It ends the
                                 // reply, but a GETLOG reply ends only with its prompt.
-                                OnDataReceived(new DataReceivedEventArgs(buffer1));
+                                OnDataReceived(new DataReceivedEventArgs(replyLine));
                                 if (!CurCommand.Contains("GETLOG\r"))
                                 {
                                     System.Threading.Thread.Sleep(10);
