@@ -223,10 +223,8 @@ namespace Library.Core
 
         private void comPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
-            List<byte> Recbytes = new List<byte>();
             string curBuffer;
             string cmdComparison;
-            string bufferComparison;
             do
             {
                 // This spins on the port's event thread until a CR arrives. Several CR-separated
@@ -241,11 +239,10 @@ namespace Library.Core
             // The trailing CR is dropped so the echo matches even when it ends with a different
             // line ending.
             cmdComparison = this.CurCommand.TrimEnd(new char[] {'\r'});
-            bufferComparison = buffer;   
             // An empty CurCommand (before any SendMessage) matches at index 0, so every read is
             // discarded. Otherwise the echo and what came before it are dropped; reply text that
             // arrived with the echo stays and is handled once its line is complete.
-            int echoAt = bufferComparison.IndexOf(cmdComparison);
+            int echoAt = buffer.IndexOf(cmdComparison);
             if (echoAt >= 0)
             {
                 curBuffer = string.Empty;
@@ -276,7 +273,6 @@ namespace Library.Core
                 // comma.
                 if (CurCommand.Contains("GETMODE\r"))
                 {
-                    int bufLen = replyLine.Length;
                     OnDataReceived(new DataReceivedEventArgs(replyLine));
                     System.Threading.Thread.Sleep(10);
                     OnReadyForNextCommandEvent(sender, EventArgs.Empty);
@@ -418,7 +414,7 @@ namespace Library.Core
                     }
                 }
             }
-            if (Recbytes.ToArray().Length == 0)
+            if (Recbytes.Count == 0)
                 return;
             byte[] bytes = Recbytes.ToArray();
             string str = Encoding.ASCII.GetString(bytes);
@@ -426,12 +422,12 @@ namespace Library.Core
             // index i aligned with bytes[i].
             for (int i = 0; i < bytes.Length; i++)
             {
-                if (bytes[i] == (byte)230)
+                if (bytes[i] == 230)
                 {
                     str = str.Remove(i, 1);
                     str = str.Insert(i, "µ");
                 }
-                if (bytes[i] == (byte)248)
+                if (bytes[i] == 248)
                 {
                     str = str.Remove(i, 1);
                     str = str.Insert(i, "˚");
@@ -535,18 +531,18 @@ namespace Library.Core
                 }
             }
 
-            if (Recbytes.ToArray().Length == 0)
+            if (Recbytes.Count == 0)
                 return;
             byte[] bytes = Recbytes.ToArray();
             string str = Encoding.ASCII.GetString(bytes);
             for (int i = 0; i < bytes.Length; i++)
             {
-                if (bytes[i] == (byte)230)
+                if (bytes[i] == 230)
                 {
                     str = str.Remove(i, 1);
                     str = str.Insert(i, "µ");
                 }
-                if (bytes[i] == (byte)248)
+                if (bytes[i] == 248)
                 {
                     str = str.Remove(i, 1);
                     str = str.Insert(i, "˚");
